@@ -2,8 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
-using ThunderboltControlApp.Contracts.Services;
-using ThunderboltControlApp.Contracts.ViewModels;
 using ThunderboltControlApp.Helpers;
 using ThunderboltControlApp.Models;
 
