@@ -33,7 +33,16 @@ namespace ThunderboltControlApp.Tests
         internal static void Reset()
         {
             ThunderboltDriver.UnplugAll();
+            // A driver whose creation was under way when it went is added late: let that settle.
             WaitUntil(() => DriverList.Current.Drivers.Count == 0);
+            Thread.Sleep(100);
+            foreach (var driver in DriverList.Current.Drivers.ToList())
+            {
+                DriverList.Current.Drivers.Remove(driver);
+            }
+            DriverList.Current.Changed = null;
+            CustomDeviceHandler.Reset();
+            DriverList.SystemActivated = false;
             Windows.Storage.ApplicationData.Current.LocalSettings.Values.Remove("ControllersInSystemMappingV2");
         }
 

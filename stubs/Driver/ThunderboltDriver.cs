@@ -121,6 +121,14 @@ namespace StandinDriver
             get { lock (_lock) return _queues.Count; }
         }
 
+        /// <summary>
+        /// The number of event queues that the app is waiting on.
+        /// </summary>
+        public int WaitedQueues
+        {
+            get { lock (_lock) return _queues.Values.Count(q => q.Waiters > 0); }
+        }
+
         internal void Unplugged()
         {
             lock (_lock)
@@ -279,6 +287,8 @@ namespace StandinDriver
             private TaskCompletionSource<bool> _signal = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
             private Exception _failure;
 
+            internal int Waiters { get; private set; }
+
             internal void Add(DriverEvent driverEvent)
             {
                 lock (this)
@@ -329,7 +339,15 @@ namespace StandinDriver
                         }
                         signal = _signal.Task;
                     }
-                    await signal.WaitAsync(token);
+                    lock (this) Waiters++;
+                    try
+                    {
+                        await signal.WaitAsync(token);
+                    }
+                    finally
+                    {
+                        lock (this) Waiters--;
+                    }
                 }
             }
         }
