@@ -72,6 +72,15 @@ namespace ThunderboltControlApp.Services
             }
         }
 
+        private static void UnregisterFrameEvents()
+        {
+            if (_frame != null)
+            {
+                _frame.Navigated -= Frame_Navigated;
+                _frame.NavigationFailed -= Frame_NavigationFailed;
+            }
+        }
+
         private static void Frame_NavigationFailed(object sender, NavigationFailedEventArgs e)
         {
             NavigationFailed?.Invoke(sender, e);

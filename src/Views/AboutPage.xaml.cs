@@ -43,6 +43,7 @@ namespace ThunderboltControlApp.Views
         protected override async void OnNavigatedTo(NavigationEventArgs e)
         {
             base.OnNavigatedTo(e);
+            Singleton<SuspendAndResumeService>.Instance.OnBackgroundEntering += OnBackgroundEntering;
             // async void override: exceptions from Start or Stop are not observed by the
             // navigation framework.
             await ViewModel.Start();
@@ -51,7 +52,17 @@ namespace ThunderboltControlApp.Views
         protected override async void OnNavigatedFrom(NavigationEventArgs e)
         {
             base.OnNavigatedFrom(e);
+            Singleton<SuspendAndResumeService>.Instance.OnBackgroundEntering -= OnBackgroundEntering;
             await ViewModel.Stop();
+        }
+
+        /// <summary>
+        /// Subscribed while shown, so the saved state names this page and a relaunch after
+        /// termination returns to it.
+        /// </summary>
+        private void OnBackgroundEntering(object sender, OnBackgroundEnteringEventArgs e)
+        {
+            Logger.LogInfo("Entering background");
         }
 
         /// <summary>

@@ -1,0 +1,60 @@
+using System;
+using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Navigation;
+
+using ThunderboltControlApp.Helpers;
+using ThunderboltControlApp.Services;
+using ThunderboltControlApp.ViewModels;
+
+namespace ThunderboltControlApp.Views
+{
+    /// <summary>
+    /// The attached devices page: the devices on each port.
+    /// </summary>
+    public sealed partial class AttachedDevicesPage : Page
+    {
+        public AttachedDevicesViewModel ViewModel
+        {
+            get;
+        }
+
+        public AttachedDevicesPage()
+        {
+            Logger.LogInfo("constructor");
+            InitializeComponent();
+
+            ViewModel = new AttachedDevicesViewModel(
+                () =>
+                {
+                    Dispatcher.RunAsync(Windows.UI.Core.CoreDispatcherPriority.Normal, () =>
+                    {
+                        NavigationService.Navigate(typeof(ApproveDevicesPage));
+                    });
+                },
+                new UwpUiDispatcher(Dispatcher));
+        }
+
+        protected override async void OnNavigatedTo(NavigationEventArgs e)
+        {
+            base.OnNavigatedTo(e);
+            Singleton<SuspendAndResumeService>.Instance.OnBackgroundEntering += OnBackgroundEntering;
+            await ViewModel.Start();
+        }
+
+        protected override async void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            base.OnNavigatedFrom(e);
+            Singleton<SuspendAndResumeService>.Instance.OnBackgroundEntering -= OnBackgroundEntering;
+            await ViewModel.Stop();
+        }
+
+        /// <summary>
+        /// Subscribed while shown, so the saved state names this page and a relaunch after
+        /// termination returns to it.
+        /// </summary>
+        private void OnBackgroundEntering(object sender, OnBackgroundEnteringEventArgs e)
+        {
+            Logger.LogInfo("Entering background");
+        }
+    }
+}
