@@ -76,7 +76,7 @@ namespace StandinDriver
         private uint _lastQueueId;
 
         public string DeviceId { get; }
-        public Guid InterfaceClass { get; set; } = IoctlDefs.DeviceInterfaceGuid;
+        public Guid InterfaceClass { get; } = IoctlDefs.DeviceInterfaceGuid;
         public DriverApiVersion ApiVersion;
         public DeviceInfo DeviceInfo { get; }
         public List<EndPointInfo> EndPoints { get; } = new List<EndPointInfo>();

@@ -20,7 +20,6 @@ namespace Windows.Foundation
 
     public interface IAsyncOperation<TResult> : IAsyncInfo
     {
-        TResult GetResults();
     }
 
     public delegate void TypedEventHandler<TSender, TResult>(TSender sender, TResult args);
@@ -40,8 +39,6 @@ namespace Windows.Foundation
         }
 
         public void Cancel() => _cancel.Cancel();
-
-        public TResult GetResults() => Task.GetAwaiter().GetResult();
     }
 
     /// <summary>
