@@ -11,13 +11,10 @@ using static ThunderboltControlApp.Tests.StandinHost;
 
 namespace ThunderboltControlApp.Tests
 {
-    public class AboutViewModelTests : IDisposable
+    public class AboutViewModelTests : StandinTest
     {
-        public AboutViewModelTests() => Reset();
 
-        public void Dispose() => Reset();
-
-        private static AboutViewModel NewPage() => new AboutViewModel(() => { }, new UwpUiDispatcher(CoreApplication.MainView.Dispatcher));
+        private static AboutViewModel NewPage() => new AboutViewModel(() => { }, PageDispatcher());
 
         [Fact]
         public async Task ShowsEachControllerInNumberOrderAndLeavesWhenRemoved()

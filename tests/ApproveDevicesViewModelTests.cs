@@ -13,25 +13,9 @@ using Approval = drivers_api.ApprovePciDeviceConnectionData.ApprovalTypes;
 
 namespace ThunderboltControlApp.Tests
 {
-    public class ApproveDevicesViewModelTests : IDisposable
+    public class ApproveDevicesViewModelTests : StandinTest
     {
-        private int _exits;
-        private readonly EventHandler<object> _onExit;
-
-        public ApproveDevicesViewModelTests()
-        {
-            Reset();
-            _onExit = (s, e) => Interlocked.Increment(ref _exits);
-            CoreApplication.Exiting += _onExit;
-        }
-
-        public void Dispose()
-        {
-            CoreApplication.Exiting -= _onExit;
-            Reset();
-        }
-
-        private static ApproveDevicesViewModel NewPage() => new ApproveDevicesViewModel(new UwpUiDispatcher(CoreApplication.MainView.Dispatcher));
+        private static ApproveDevicesViewModel NewPage() => new ApproveDevicesViewModel(PageDispatcher());
 
         private static ThunderboltController ControllerWithDevices(uint securityLevel = 1)
         {
@@ -65,7 +49,7 @@ namespace ThunderboltControlApp.Tests
             Device(page, "Dock").SelectedIndex = 1;
             Assert.True(Device(page, "Disk").ChoiceEnabled);
             page.ApproveDevicesCommand.Execute(null);
-            WaitUntil(() => _exits == 1);
+            WaitUntil(() => Exits == 1);
 
             Assert.Equal((uint)EndPointInfo.State.Tunneled, controller.EndPoints[0].m_state);
             Assert.Equal((uint)EndPointInfo.State.Rejected, controller.EndPoints[1].m_state);

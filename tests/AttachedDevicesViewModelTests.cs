@@ -10,16 +10,13 @@ using static ThunderboltControlApp.Tests.StandinHost;
 
 namespace ThunderboltControlApp.Tests
 {
-    public class AttachedDevicesViewModelTests : IDisposable
+    public class AttachedDevicesViewModelTests : StandinTest
     {
         private int _approvalRequests;
 
-        public AttachedDevicesViewModelTests() => Reset();
-
-        public void Dispose() => Reset();
 
         private AttachedDevicesViewModel NewPage() =>
-            new AttachedDevicesViewModel(() => _approvalRequests++, new UwpUiDispatcher(CoreApplication.MainView.Dispatcher));
+            new AttachedDevicesViewModel(() => _approvalRequests++, PageDispatcher());
 
         [Fact]
         public async Task ShowsDevicesOnTheirPortsAndSendsConnectionChangesToApproval()

@@ -9,11 +9,8 @@ using static ThunderboltControlApp.Tests.StandinHost;
 
 namespace ThunderboltControlApp.Tests
 {
-    public class CommunicatorRulesTests : IDisposable
+    public class CommunicatorRulesTests : StandinTest
     {
-        public CommunicatorRulesTests() => Reset();
-
-        public void Dispose() => Reset();
 
         [Fact]
         public async Task EnabledPortsAreForcedBefore714AndOnlyFilledInWhenZeroFrom714()

@@ -10,16 +10,14 @@ using static ThunderboltControlApp.Tests.StandinHost;
 
 namespace ThunderboltControlApp.Tests
 {
-    public class ControllerNumberingTests : IDisposable
+    public class ControllerNumberingTests : StandinTest
     {
         private readonly ushort _processor = HardwareIdentification.ProcessorValue;
 
-        public ControllerNumberingTests() => Reset();
-
-        public void Dispose()
+        public override void Dispose()
         {
             HardwareIdentification.ProcessorValue = _processor;
-            Reset();
+            base.Dispose();
         }
 
         private static async Task<(int, int)> NumbersOf(IDriverCommunicator driver)

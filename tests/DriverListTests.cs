@@ -11,24 +11,8 @@ using static ThunderboltControlApp.Tests.StandinHost;
 
 namespace ThunderboltControlApp.Tests
 {
-    public class DriverListTests : IDisposable
+    public class DriverListTests : StandinTest
     {
-        private int _exits;
-        private readonly EventHandler<object> _onExit;
-
-        public DriverListTests()
-        {
-            Reset();
-            _onExit = (s, e) => Interlocked.Increment(ref _exits);
-            CoreApplication.Exiting += _onExit;
-        }
-
-        public void Dispose()
-        {
-            CoreApplication.Exiting -= _onExit;
-            Reset();
-        }
-
         [Fact]
         public async Task DiscoveryPicksCommunicatorByApiVersionAndTellsTrackers()
         {
@@ -80,7 +64,7 @@ namespace ThunderboltControlApp.Tests
                 "InterdomainConnectionChanged", "InterdomainConnectionChanged" }, entity.Events.Select(e => e.Event));
             Assert.Equal(DriverEvent.Event.DeviceConnected, entity.Events.ElementAt(2).Args.EventFromDriver.m_event);
             Assert.Equal("Dock", entity.Events.ElementAt(4).Args.EventFromDriver.m_endPointInfo.m_modelName);
-            Assert.Equal(0, _exits);
+            Assert.Equal(0, Exits);
             await tracker.Stop();
         }
 
@@ -95,7 +79,7 @@ namespace ThunderboltControlApp.Tests
             await driver.StopDriverMonitorAsync();
             Assert.Equal(0, controller.OpenQueues);
             await Task.Delay(200);
-            Assert.Equal(0, _exits);
+            Assert.Equal(0, Exits);
         }
 
         [Fact]
@@ -107,10 +91,10 @@ namespace ThunderboltControlApp.Tests
             WaitUntil(() => controller.WaitedQueues == 1);
 
             controller.SendEvent(DriverEvent.Event.DriverAboutToRemove);
-            WaitUntil(() => _exits == 1);
+            WaitUntil(() => Exits == 1);
 
             ThunderboltDriver.Unplug(controller);
-            WaitUntil(() => _exits == 2);
+            WaitUntil(() => Exits == 2);
         }
 
         [Fact]

@@ -10,11 +10,8 @@ using static ThunderboltControlApp.Tests.StandinHost;
 
 namespace ThunderboltControlApp.Tests
 {
-    public class ManageApprovedDevicesViewModelTests : IDisposable
+    public class ManageApprovedDevicesViewModelTests : StandinTest
     {
-        public ManageApprovedDevicesViewModelTests() => Reset();
-
-        public void Dispose() => Reset();
 
         private static ApprovedConnection Approved(string name) =>
             new ApprovedConnection { m_vendorName = "Vendor", m_modelName = name, m_uniqueID = name.Select(c => (byte)c).ToArray() };
@@ -26,7 +23,7 @@ namespace ThunderboltControlApp.Tests
             controller.EndPoints.Add(EndPoint("Dock", new byte[] { 0, 1 }, EndPointInfo.State.Tunneled, inAcl: 1));
             controller.ApprovedConnections.AddRange(new[] { Approved("Dock"), Approved("Disk"), Approved("Screen") });
             PlugAndWait(controller);
-            var page = new ManageApprovedDevicesViewModel(() => { }, new UwpUiDispatcher(CoreApplication.MainView.Dispatcher));
+            var page = new ManageApprovedDevicesViewModel(() => { }, PageDispatcher());
 
             await page.Start();
             WaitUntil(() => page.ACLDevices.Count == 3);
@@ -55,7 +52,7 @@ namespace ThunderboltControlApp.Tests
             var controller = Controller(DeviceId(1));
             controller.ApprovedConnections.Add(Approved("Disk"));
             PlugAndWait(controller);
-            var page = new ManageApprovedDevicesViewModel(() => { }, new UwpUiDispatcher(CoreApplication.MainView.Dispatcher));
+            var page = new ManageApprovedDevicesViewModel(() => { }, PageDispatcher());
             await page.Start();
             WaitUntil(() => page.ACLDevices.Count == 1);
 

@@ -7,12 +7,38 @@ using System.Threading.Tasks;
 using drivers_api;
 using StandinDriver;
 using ThunderboltControlApp.Models;
+using ThunderboltControlApp.Views;
+using Windows.ApplicationModel.Core;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace ThunderboltControlApp.Tests
 {
+    /// <summary>
+    /// Each test starts and ends with no controllers, and counts the times the app ended.
+    /// </summary>
+    public abstract class StandinTest : IDisposable
+    {
+        private int _exits;
+
+        protected int Exits => Volatile.Read(ref _exits);
+
+        protected StandinTest()
+        {
+            StandinHost.Reset();
+            CoreApplication.Exiting += _OnExit;
+        }
+
+        public virtual void Dispose()
+        {
+            CoreApplication.Exiting -= _OnExit;
+            StandinHost.Reset();
+        }
+
+        private void _OnExit(object sender, object e) => Interlocked.Increment(ref _exits);
+    }
+
     /// <summary>
     /// Plays the hardware and the host for the tests: a fresh local folder, controllers to plug,
     /// and waiting for the app to take them in.
@@ -62,6 +88,11 @@ namespace ThunderboltControlApp.Tests
                 m_hostRouterInfoValid = true
             });
         }
+
+        /// <summary>
+        /// What a page hands its view model: the UI thread's dispatcher.
+        /// </summary>
+        internal static UwpUiDispatcher PageDispatcher() => new UwpUiDispatcher(CoreApplication.MainView.Dispatcher);
 
         internal static string DeviceId(int n) => $@"PCI\VEN_8086&DEV_9A1B&SUBSYS_00000000&REV_0{n}\3&11583659&0&6{n}#{{b5a25a4a}}";
 
