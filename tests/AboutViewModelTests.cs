@@ -22,6 +22,8 @@ namespace ThunderboltControlApp.Tests
             var first = Controller(DeviceId(1), ports: 2);
             first.DeviceInfo.m_flags |= (uint)DeviceInfoFlags.KernelDmaProtectionEnabled;
             var second = Controller(DeviceId(2), ports: 1, securityLevel: 2);
+            second.DeviceInfo.m_hostRouterInfoValid = false;
+            second.DeviceInfo.m_firmwareVersion = null;
             await PlugAndWait(first).GetControllerNumAsync();
             await PlugAndWait(second).GetControllerNumAsync();
             var page = NewPage();
@@ -32,7 +34,7 @@ namespace ThunderboltControlApp.Tests
             var hosts = page.HostInfos;
             Assert.Equal(new uint[] { 1, 2 }, hosts.Select(h => h.ControllerNum));
             Assert.Equal(new[] { "User authorization (SL1), Kernel DMA protection", "Secure connect (SL2)" }, hosts.Select(h => h.HostSecurity));
-            Assert.Equal("56.00", hosts[0].FWVersion);
+            Assert.Equal(new[] { "56.00", "Unknown" }, hosts.Select(h => h.FWVersion));
             Assert.Equal(new[] { "2", "1" }, hosts.Select(h => h.NumberOfPorts));
             Assert.Equal("Thunderbolt 4 (9A1B)", hosts[0].ThunderboltGeneration);
             Assert.Equal("1.41.1193.0", page.DriverVersion);

@@ -48,9 +48,13 @@ namespace ThunderboltControlApp.Tests
 
             Device(page, "Dock").SelectedIndex = 1;
             Assert.True(Device(page, "Disk").ChoiceEnabled);
+            Device(page, "Screen").SelectedIndex = 2;
             page.ApproveDevicesCommand.Execute(null);
             WaitUntil(() => Exits == 1);
 
+            // Each device's choice is sent once, a queued rejection too.
+            Assert.Equal(new[] { "Dock", "Screen", "Disk" }, controller.ReceivedChoices.Select(c => string.Concat(c.m_uniqueID.Select(b => (char)b))));
+            Assert.Equal((uint)EndPointInfo.State.Rejected, controller.EndPoints[3].m_state);
             Assert.Equal((uint)EndPointInfo.State.Tunneled, controller.EndPoints[0].m_state);
             Assert.Equal((uint)EndPointInfo.State.Rejected, controller.EndPoints[1].m_state);
             Assert.Equal(new[] { "Dock" }, controller.ApprovedConnections.Select(c => c.m_modelName));

@@ -80,6 +80,25 @@ namespace ThunderboltControlApp.Tests
             Assert.Equal(0, controller.OpenQueues);
             await Task.Delay(200);
             Assert.Equal(0, Exits);
+
+            // Stopped and started again while the worker is still handling an event: that worker
+            // leaves, so when the device goes only the new worker's failed wait ends the app.
+            var handling = new ManualResetEventSlim();
+            var release = new ManualResetEventSlim();
+            driver.TopologyChanged += (s, e) => { handling.Set(); release.Wait(); };
+            await driver.StartDriverMonitorAsync();
+            WaitUntil(() => controller.WaitedQueues == 1);
+            controller.SendEvent(DriverEvent.Event.TopologyChanged);
+            Assert.True(handling.Wait(5000));
+            await driver.StopDriverMonitorAsync();
+            await driver.StartDriverMonitorAsync();
+            release.Set();
+            WaitUntil(() => controller.WaitedQueues == 1);
+            await Task.Delay(200);
+            ThunderboltDriver.Unplug(controller);
+            WaitUntil(() => Exits > 0);
+            await Task.Delay(200);
+            Assert.Equal(1, Exits);
         }
 
         [Fact]

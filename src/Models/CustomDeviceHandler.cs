@@ -27,7 +27,11 @@ namespace ThunderboltControlApp.Models
             // locked out.
             CustomDevice device = await CustomDevice.FromIdAsync(controllerId, DeviceAccessMode.ReadWrite, DeviceSharingMode.Shared);
             Logger.LogInfo("Custom device " + controllerId + " acquired");
-            _controllerIdToCustomDeviceDictionary.Add(controllerId, device);
+            // A device that could not be opened is not kept, so the next call tries again.
+            if (device != null)
+            {
+                _controllerIdToCustomDeviceDictionary.Add(controllerId, device);
+            }
 
             return device;
         }

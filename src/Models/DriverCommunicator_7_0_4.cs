@@ -277,19 +277,20 @@ namespace ThunderboltControlApp.Models
             
                 Logger.LogInfo($"Started driver monitor for {Id}");
   
-                // A new token is needed because a stopped loop sets _CancelSource to null.
-                _CancelSource = new CancellationTokenSource();
+                // A new token is needed because a stopped loop sets _CancelSource to null. The
+                // worker keeps its own source, so a worker left from an earlier start still stops.
+                var cancelSource = _CancelSource = new CancellationTokenSource();
                 await _AcquireEventQueueAsync();
 
                 // set up the worker
                 Windows.System.Threading.ThreadPool.RunAsync(
                 async (workItem) =>
                 {
-                    while (!_CancelSource.IsCancellationRequested)
+                    while (!cancelSource.IsCancellationRequested)
                     {
                         // wait for driver events
                         Logger.LogInfo($"Waiting for Event for driver {Id}");
-                        var driverEvent = await _WaitForEventAsync();
+                        var driverEvent = await _WaitForEventAsync(cancelSource.Token);
                         // A null event comes from cancellation or a failed retrieval; the loop
                         // condition is then checked again, so cancellation ends the loop.
                         if (driverEvent == null)
@@ -305,8 +306,8 @@ namespace ThunderboltControlApp.Models
                     } 
 
                     // StopDriverMonitorAsync relies on _CancelSource?.Cancel because this can
-                    // already be null.
-                    _CancelSource = null; // done 
+                    // already be null; a newer start's source is left in place.
+                    Interlocked.CompareExchange(ref _CancelSource, null, cancelSource); // done 
                 });
             }
             catch(Exception ex)
@@ -465,7 +466,7 @@ namespace ThunderboltControlApp.Models
         }
 
 
-        private async Task<DriverEvent> _WaitForEventAsync() 
+        private async Task<DriverEvent> _WaitForEventAsync(CancellationToken token) 
         {
             // note: using CancellationTokenSource to cancel _WaitForEventAsync is
             // highly discouraged, since Win32 IO cancellation isn't reliable. 
@@ -481,7 +482,7 @@ namespace ThunderboltControlApp.Models
                 inverEvent.uniqueId = _EventQueueUUID;
 
                 
-                eventData = await Utilities.CallIoctlSimpleReadWriteAsync<InvertedCommunicationEventInputData, InvertedCommunicationEventData>(_dev, IoctlDefs.WaitForEventIoctl, inverEvent, _CancelSource.Token);
+                eventData = await Utilities.CallIoctlSimpleReadWriteAsync<InvertedCommunicationEventInputData, InvertedCommunicationEventData>(_dev, IoctlDefs.WaitForEventIoctl, inverEvent, token);
             
             }
             catch (TaskCanceledException)
@@ -512,7 +513,7 @@ namespace ThunderboltControlApp.Models
 
                 // The length from the wait result sizes the read, so both calls must use the same
                 // queue id.
-                newEvent = await Utilities.CallIoctDriverApiReadlSimpleWriteAsync<DriverEventInputData, DriverEvent> (_dev, IoctlDefs.RetrieveEventDataIoctl, retriveEventData, _CancelSource.Token, eventData.m_eventLength);
+                newEvent = await Utilities.CallIoctDriverApiReadlSimpleWriteAsync<DriverEventInputData, DriverEvent> (_dev, IoctlDefs.RetrieveEventDataIoctl, retriveEventData, token, eventData.m_eventLength);
 
             }
             catch(Exception ex)

@@ -114,9 +114,14 @@ namespace ThunderboltControlApp.Models
         {
             Logger.LogInfo("Driver removed : " + e.Id);
 
-            // Only the first entry with a matching Id is removed; removal does not release
-            // communication, unlike Clear.
-            IDriverCommunicator foundDriver = Drivers.FirstOrDefault(entry => entry.Id == e.Id);
+            // Only the first entry with a matching Id is removed; as in Clear, removed is raised
+            // first and the communication released after it.
+            IDriverCommunicator foundDriver;
+            // The collection locks single calls only, so an addition could change it mid-search.
+            lock (((System.Collections.ICollection)Drivers).SyncRoot)
+            {
+                foundDriver = Drivers.FirstOrDefault(entry => entry.Id == e.Id);
+            }
             if (foundDriver != null)
             {
                 // Remove from collection
@@ -125,6 +130,7 @@ namespace ThunderboltControlApp.Models
                 // Notify
                 List<IDriverCommunicator> removedDrivers = new List<IDriverCommunicator> { foundDriver };
                 Changed?.Invoke(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, removedDrivers));
+                foundDriver.ReleaseCommunication();
             }
             else
             {

@@ -193,7 +193,7 @@ namespace ThunderboltControlApp.ViewModels
                     ControllerNum = controllerNum,
                     ThunderboltGeneration = $"Thunderbolt {devInfo.m_thunderboltGeneration} ({devInfo.m_hostControllerDeviceId:X})",
                     NumberOfPorts = devInfo.m_numberOfPorts.ToString(),
-                    FWVersion = (devInfo.m_hostRouterInfoValid && devInfo.m_firmwareVersion == "Unknown"
+                    FWVersion = (!devInfo.m_hostRouterInfoValid || devInfo.m_firmwareVersion == "Unknown"
                     ? ResourceExtensions.GetLocalized("UNKNOWN")
                     : devInfo.m_firmwareVersion).Replace(':', '.'),
                     HostSecurity = drv.IsSecurityLevelValid(devInfo)

@@ -269,8 +269,9 @@ namespace ThunderboltControlApp.ViewModels
             try
             {
                 // Rejections are gathered at send time, so devices left Rejected are sent even if
-                // the user never touched them. Only devices whose choice is enabled are included.
-                _devicesToApprove.AddRange(_GetDevicesToReject());
+                // the user never touched them. Only devices whose choice is enabled and that are
+                // not queued already are included.
+                _devicesToApprove.AddRange(_GetDevicesToReject().Except(_devicesToApprove));
                 Logger.LogInfo("Number of devices to approve " + _devicesToApprove.Count);
                 foreach (var device in _devicesToApprove)
                 {

@@ -82,6 +82,10 @@ namespace StandinDriver
         public List<EndPointInfo> EndPoints { get; } = new List<EndPointInfo>();
         public List<InterDomainConnectionInfo> InterDomainConnections { get; } = new List<InterDomainConnectionInfo>();
         public List<ApprovedConnection> ApprovedConnections { get; } = new List<ApprovedConnection>();
+        /// <summary>
+        /// Every choice the app sent, in the order it came.
+        /// </summary>
+        public List<ApprovePciDeviceConnectionData> ReceivedChoices { get; } = new List<ApprovePciDeviceConnectionData>();
         internal bool IsPlugged { get; set; }
 
         public ThunderboltController(string deviceId, ushort apiMajor, ushort apiMinor, DeviceInfo deviceInfo)
@@ -247,6 +251,7 @@ namespace StandinDriver
 
         private void _Approve(ApprovePciDeviceConnectionData data)
         {
+            ReceivedChoices.Add(data);
             var endPoint = EndPoints.FirstOrDefault(ep => ep.m_routeString.SequenceEqual(data.m_routeString) && ep.m_uniqueID.SequenceEqual(data.m_uniqueID))
                 ?? throw new IOException("No such device to approve");
 
