@@ -51,7 +51,7 @@ namespace ThunderboltControlApp.Tests
             await Assert.ThrowsAsync<DriverCommunicationException>(() =>
                 Utilities.CallIoctlSimpleReadAsync<QueueControlIoctlData>(device, IoctlDefs.GetApiVersionIoctl));
             await Assert.ThrowsAsync<DriverCommunicationException>(() =>
-                Utilities.CallIoctDriverApiReadlSimpleWriteAsync<DriverEventInputData, DriverEvent>(device, IoctlDefs.RetrieveEventDataIoctl, new DriverEventInputData { uniqueId = 99 }, CancellationToken.None, 64));
+                Utilities.CallIoctlDriverApiReadSimpleWriteAsync<DriverEventInputData, DriverEvent>(device, IoctlDefs.RetrieveEventDataIoctl, new DriverEventInputData { uniqueId = 99 }, CancellationToken.None, 64));
         }
 
         [Fact]

@@ -27,7 +27,7 @@ namespace ThunderboltControlApp.Tests
             return Task.CompletedTask;
         }
 
-        public void AddDriverEventListerners(IDriverCommunicator drv)
+        public void AddDriverEventListeners(IDriverCommunicator drv)
         {
             drv.ApproveDeviceRequired += (s, e) => Events.Enqueue(("ApproveDeviceRequired", e));
             drv.TopologyChanged += (s, e) => Events.Enqueue(("TopologyChanged", e));

@@ -49,7 +49,7 @@ namespace ThunderboltControlApp.Helpers
             await _SendIoctlAsync(dev, code, DriverApiSerializer.Serialize(input), 0, CancellationToken.None);
         }
 
-        internal static async Task<TOut> CallIoctDriverApiReadlSimpleWriteAsync<TIn, TOut>(CustomDevice dev, IOControlCode code, TIn input, CancellationToken token, uint length)
+        internal static async Task<TOut> CallIoctlDriverApiReadSimpleWriteAsync<TIn, TOut>(CustomDevice dev, IOControlCode code, TIn input, CancellationToken token, uint length)
             where TIn : struct where TOut : class
         {
             return _FromDriverApi<TOut>(await _SendIoctlAsync(dev, code, SimpleDataEncoding.ToBytes(input), (int)length, token));

@@ -477,12 +477,12 @@ namespace ThunderboltControlApp.Models
             InvertedCommunicationEventData eventData;
             try
             {
-                var inverEvent = new InvertedCommunicationEventInputData();
-                inverEvent.queueType = 0;
-                inverEvent.uniqueId = _EventQueueUUID;
+                var invertedEvent = new InvertedCommunicationEventInputData();
+                invertedEvent.queueType = 0;
+                invertedEvent.uniqueId = _EventQueueUUID;
 
                 
-                eventData = await Utilities.CallIoctlSimpleReadWriteAsync<InvertedCommunicationEventInputData, InvertedCommunicationEventData>(_dev, IoctlDefs.WaitForEventIoctl, inverEvent, token);
+                eventData = await Utilities.CallIoctlSimpleReadWriteAsync<InvertedCommunicationEventInputData, InvertedCommunicationEventData>(_dev, IoctlDefs.WaitForEventIoctl, invertedEvent, token);
             
             }
             catch (TaskCanceledException)
@@ -508,12 +508,12 @@ namespace ThunderboltControlApp.Models
             DriverEvent newEvent;
             try
             {
-                var retriveEventData = new DriverEventInputData();
-                retriveEventData.uniqueId = _EventQueueUUID;
+                var retrieveEventData = new DriverEventInputData();
+                retrieveEventData.uniqueId = _EventQueueUUID;
 
                 // The length from the wait result sizes the read, so both calls must use the same
                 // queue id.
-                newEvent = await Utilities.CallIoctDriverApiReadlSimpleWriteAsync<DriverEventInputData, DriverEvent> (_dev, IoctlDefs.RetrieveEventDataIoctl, retriveEventData, token, eventData.m_eventLength);
+                newEvent = await Utilities.CallIoctlDriverApiReadSimpleWriteAsync<DriverEventInputData, DriverEvent> (_dev, IoctlDefs.RetrieveEventDataIoctl, retrieveEventData, token, eventData.m_eventLength);
 
             }
             catch(Exception ex)

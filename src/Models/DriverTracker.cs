@@ -96,7 +96,7 @@ namespace ThunderboltControlApp.Models
         {
             foreach (IDriverCommunicator drv in newDrivers)
             {
-                this._entity.AddDriverEventListerners(drv);
+                this._entity.AddDriverEventListeners(drv);
             }
         }
     }

@@ -9,7 +9,7 @@ namespace ThunderboltControlApp.Models
     {
         Task OnDriverAddedAsync(IDriverCommunicator drv);
         Task OnDriverRemovedAsync(IDriverCommunicator drv);
-        void AddDriverEventListerners(IDriverCommunicator drv);
+        void AddDriverEventListeners(IDriverCommunicator drv);
         void RemoveDriverEventListeners(IDriverCommunicator drv);
     }
 }

@@ -24,11 +24,11 @@ namespace ThunderboltControlApp.Services
         }
 
         /// <summary>
-        /// Retreives setting from cache
+        /// Retrieves setting from cache
         /// </summary>
         /// <param name="key">Setting's key</param>
         /// <returns>Setting's value(if key exists)</returns>
-        internal string Retreive(string key)
+        internal string Retrieve(string key)
         {
             object obj = null;
 

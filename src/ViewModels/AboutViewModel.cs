@@ -98,7 +98,7 @@ namespace ThunderboltControlApp.ViewModels
             _approvalIsRequiredCallback = approvalIsRequiredCallback;
         }
 
-        public override void AddDriverEventListerners(IDriverCommunicator drv)
+        public override void AddDriverEventListeners(IDriverCommunicator drv)
         {
             Logger.LogInfo("Adding device listeners for driver: " + drv.Id);
             drv.ApproveDeviceRequired += _ApproveDeviceRequiredHandler;

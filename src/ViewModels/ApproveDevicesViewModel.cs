@@ -68,7 +68,7 @@ namespace ThunderboltControlApp.ViewModels
             }
         }
 
-        public sealed override void AddDriverEventListerners(IDriverCommunicator drv)
+        public sealed override void AddDriverEventListeners(IDriverCommunicator drv)
         {
             Logger.LogInfo("Adding device listeners for driver: " + drv.Id);
 
@@ -202,7 +202,7 @@ namespace ThunderboltControlApp.ViewModels
                 // itself and all its descendants.
                 if (dev.ApproveType == 0)
                 {
-                    _devicesToApprove.RemoveAll(d => _DeviceHasThisAncerstor(d, dev));
+                    _devicesToApprove.RemoveAll(d => _DeviceHasThisAncestor(d, dev));
                 }
                 else if (dev.ApproveType == dev.InitialApproveType)
                 {
@@ -216,7 +216,7 @@ namespace ThunderboltControlApp.ViewModels
             _NotifyDevicesToApproveWereChanged();
         }
 
-        private bool _DeviceHasThisAncerstor(ApproveDeviceInfo device, ApproveDeviceInfo ancestor)
+        private bool _DeviceHasThisAncestor(ApproveDeviceInfo device, ApproveDeviceInfo ancestor)
         {
             // This is a prefix match, so a device counts as its own ancestor. For example, {1,2}
             // matches both {1,2} and {1,2,4}.

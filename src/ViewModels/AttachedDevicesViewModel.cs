@@ -80,7 +80,7 @@ namespace ThunderboltControlApp.ViewModels
             }
         }
 
-        public override void AddDriverEventListerners(IDriverCommunicator drv)
+        public override void AddDriverEventListeners(IDriverCommunicator drv)
         {
             Logger.LogInfo($"Adding device listeners for driver: {drv.Id}");
             drv.ApproveDeviceRequired += _ApproveDeviceRequiredHandler;
@@ -94,7 +94,7 @@ namespace ThunderboltControlApp.ViewModels
         public override void RemoveDriverEventListeners(IDriverCommunicator drv)
         {
             Logger.LogInfo($"Removing device listeners for driver: {drv.Id}");
-            // Must detach the same handlers that AddDriverEventListerners attached, or a removed
+            // Must detach the same handlers that AddDriverEventListeners attached, or a removed
             // driver would keep refreshing the list.
             drv.ApproveDeviceRequired -= _ApproveDeviceRequiredHandler;
             drv.DeviceTunneled -= _RefreshTopologyHandler;

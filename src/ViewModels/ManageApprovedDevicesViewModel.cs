@@ -106,7 +106,7 @@ namespace ThunderboltControlApp.ViewModels
             _approvalIsRequiredCallback = approvalIsRequiredCallback;
         }
 
-        public override sealed void AddDriverEventListerners(IDriverCommunicator drv)
+        public override sealed void AddDriverEventListeners(IDriverCommunicator drv)
         {
             Logger.LogInfo($"Adding device listeners for driver: {drv.Id}");
             drv.ApproveDeviceRequired += _ApproveDeviceRequiredHandler;

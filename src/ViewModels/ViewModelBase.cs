@@ -49,7 +49,7 @@ namespace ThunderboltControlApp.ViewModels
 
         public abstract Task OnDriverAddedAsync(IDriverCommunicator drv);
         public abstract Task OnDriverRemovedAsync(IDriverCommunicator drv);
-        public abstract void AddDriverEventListerners(IDriverCommunicator drv);
+        public abstract void AddDriverEventListeners(IDriverCommunicator drv);
         public abstract void RemoveDriverEventListeners(IDriverCommunicator drv);
     }
 }
