@@ -111,7 +111,7 @@ namespace ThunderboltControlApp.ViewModels
                 // Levels above 2 are approved by the driver without the user, so this screen stops
                 // here and later driver events are ignored. Level 0 was handled just above, which
                 // leaves only levels 1 and 2 for user approval.
-                if (deviceInfo.m_securityLevel > 2)
+                if (deviceInfo.m_securityLevel > (uint)SecurityLevel.Ubs)
                 {
                     Logger.LogInfo($"Security level is {deviceInfo.m_securityLevel}. Handling automatically");
                     await EnqueueToUiThread(() => ApprovalActionsAreExpected = false);
@@ -197,10 +197,10 @@ namespace ThunderboltControlApp.ViewModels
             }
             else
             {
-                // Approval type 0 counts as not approved. This removes the device and every queued
+                // Rejected counts as not approved. This removes the device and every queued
                 // device whose route string starts with its route string, which covers the device
                 // itself and all its descendants.
-                if (dev.ApproveType == 0)
+                if (dev.ApproveType == ApprovePciDeviceConnectionData.ApprovalTypes.Rejected)
                 {
                     _devicesToApprove.RemoveAll(d => _DeviceHasThisAncestor(d, dev));
                 }
@@ -245,7 +245,7 @@ namespace ThunderboltControlApp.ViewModels
 
         private static bool IsDeviceApproved(ApproveDeviceInfo parent)
         {
-            return (parent.ApproveType != 0);
+            return (parent.ApproveType != ApprovePciDeviceConnectionData.ApprovalTypes.Rejected);
         }
 
         private static ApproveDeviceInfo _GetParent(IEnumerable<ApproveDeviceInfo> devices, byte[] childRouteString)
