@@ -300,9 +300,8 @@ namespace ThunderboltControlApp.Models
                             continue;                            
                         }
 
-                        // The result is not awaited; handlers run on this worker thread before the
-                        // next wait.
-                        _HandleDriverEventAsync(driverEvent);
+                        // Handlers run on this worker thread before the next wait.
+                        _HandleDriverEvent(driverEvent);
                     } 
 
                     // StopDriverMonitorAsync relies on _CancelSource?.Cancel because this can
@@ -555,7 +554,7 @@ namespace ThunderboltControlApp.Models
             _dev = null;
         }
 
-        private void _HandleDriverEventAsync(DriverEvent driverEvent)
+        private void _HandleDriverEvent(DriverEvent driverEvent)
         {
             DriverEventArgs args = new DriverEventArgs(driverEvent);
             
